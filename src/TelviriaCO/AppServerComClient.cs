@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Midas;
 using System;
 using System.ServiceModel;
-using System.Net.Security;
 
 namespace AppServerProxy
 {
@@ -117,7 +116,7 @@ namespace AppServerProxy
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, (object[])pData);
+                return com.AS_DataRequest(ProviderName, pData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -126,7 +125,7 @@ namespace AppServerProxy
             catch (System.ServiceModel.CommunicationException c)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, (object[])pData);
+                return com.AS_DataRequest(ProviderName, pData);
             }
             catch (TimeoutException t)
             {
@@ -399,8 +398,7 @@ namespace AppServerProxy
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-                int result = com.GenerarRMT(_pDataIN);
-                return result;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
