@@ -17,8 +17,8 @@ namespace AppServerProxy
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_Servidor;
+        string g_Servicio;
 
         #region "Interface COM+ (COM+ to CF)"
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -521,17 +521,17 @@ namespace AppServerProxy
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;            
+            g_Servidor = pStServidor;
+            g_Servicio = pStServicio;            
             com = new KactusDiscovery.ServiceWrapper<AppServerProxy.ServiceReference.IAppServerService>
-                   (valueA, valueB).Channel;
+                   (pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
